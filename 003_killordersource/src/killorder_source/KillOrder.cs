@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using log4net;
 using listmaker.Controls;
-using listmaker.Events;
-using listmaker.library;
 using System.Windows.Input;
 using System.Windows.Forms;
 using System.Xml.Serialization;

@@ -8,8 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using listmaker;
 using listmaker.Controls;
-using listmaker.aoc.helperclasses;
-using listmaker.aoc.interfaces;
 using System.Xml.Serialization;
 using System.IO;
 using System.Windows.Forms;
