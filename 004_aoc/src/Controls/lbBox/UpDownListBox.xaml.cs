@@ -153,8 +153,8 @@ namespace listmaker.Controls
             { 
                 this.Width = 165; 
             }
-            ControlHeight = this.Height;
-            ControlWidth = this.Width;
+            ControlHeight = this.ActualHeight;
+            ControlWidth = this.ActualWidth;
         }
 
         public void Add(string data)
