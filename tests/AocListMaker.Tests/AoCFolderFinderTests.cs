@@ -24,6 +24,7 @@ namespace listmaker.aoc.tests
             try
             {
                 Assert.False(finder.IsValidAoCFolder(folder));
+                // The path the code checks, as it builds it: under Mono this names a file beside the folder.
                 File.WriteAllText(folder + "\\AgeOfConan.exe", "");
                 Assert.True(finder.IsValidAoCFolder(folder));
             }
