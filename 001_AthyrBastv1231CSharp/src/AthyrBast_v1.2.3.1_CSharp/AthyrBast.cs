@@ -211,8 +211,8 @@ namespace listmaker.aoc.usercontrols
         {
         	try
         	{
-	            //Escape and the return key to be followed by the OnWrite Method
-	            if (e.Key == Key.Escape || e.Key == System.Windows.Input.Key.Escape || e.Key == Key.Return)
+	            //Enter and the return key to be followed by the OnWrite Method
+	            if (e.Key == Key.Enter || e.Key == Key.Return)
 	            {
 	            	//Send a Null object and null event args because they are not Necessary, just need to use the
 	            	//method defined above

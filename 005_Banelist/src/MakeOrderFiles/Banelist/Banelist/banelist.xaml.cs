@@ -204,7 +204,7 @@ namespace listmaker.aoc.usercontrols
         {
             try
             {
-                if (e.Key == Key.Escape || e.Key == Key.Escape || e.Key == Key.Return)
+                if (e.Key == Key.Enter || e.Key == Key.Return)
                 {
                     AddBane_Click(null, null);
                 }
