@@ -69,14 +69,14 @@ namespace listmaker.aoc.usercontrols
         {
             try
             {
-                if (BanerTextBox.Text == "")
+                if (MobTextBox.Text == "")
                 {
                     System.Windows.Forms.MessageBox.Show("Nothing was Entered \nPlease enter the name of a Mob");
                 }
                 else
                 {
-                    string mob = ProperCase(BanerTextBox.Text);
-                    ItemCollection ic = this.BaneListBox.GetItems;
+                    string mob = ProperCase(MobTextBox.Text);
+                    ItemCollection ic = this.MobListBox.GetItems;
                     if (ic.Contains(mob) == false)
                     {
                         ic.Add(mob);
@@ -86,7 +86,7 @@ namespace listmaker.aoc.usercontrols
                         System.Windows.Forms.MessageBox.Show("Mob Name already entered as position: " + Convert.ToString(ic.IndexOf(mob) + 1));
                     }
                 }
-                BanerTextBox.Text = "";
+                MobTextBox.Text = "";
                 SerializeItems();
             }
             catch (Exception ex)
@@ -111,7 +111,7 @@ namespace listmaker.aoc.usercontrols
                     if (dr == DialogResult.Yes)
                     {
                         // read in serialized object
-                        ItemCollection ic = this.BaneListBox.GetItems;
+                        ItemCollection ic = this.MobListBox.GetItems;
                         using (FileStream stream = new FileStream(@"SavedLists\kill_order.xml", FileMode.Open))
                         {
                             var deserializer = new XmlSerializer(typeof(List<string>));
@@ -147,19 +147,19 @@ namespace listmaker.aoc.usercontrols
             {
                 // using a StringBuilder so my String doesn't keep getting destroyed upon string.Appending literals
                 StringBuilder sb = new StringBuilder();
-                StringBuilder confirm = new StringBuilder();
+                StringBuilder errorText = new StringBuilder();
 
                 string title = "";
 
                 //UpDownListBox doesn't have a .Count so I have to use this.
-                ItemCollection ic = this.BaneListBox.GetItems;
+                ItemCollection ic = this.MobListBox.GetItems;
 
                 if (ic.Count == 0)
                 {
                     title = "Error Generating Kill Order List";
-                    confirm.AppendLine("There were not any mobs Present in the list");
-                    confirm.AppendLine("Please add mobs before generating the list.");
-                    System.Windows.Forms.MessageBox.Show(confirm.ToString(), title, System.Windows.Forms.MessageBoxButtons.OK);
+                    errorText.AppendLine("There were not any mobs Present in the list");
+                    errorText.AppendLine("Please add mobs before generating the list.");
+                    System.Windows.Forms.MessageBox.Show(errorText.ToString(), title, System.Windows.Forms.MessageBoxButtons.OK);
                 }
                 else
                 {
@@ -207,7 +207,7 @@ namespace listmaker.aoc.usercontrols
         {
             try
             {
-                ItemCollection ic = this.BaneListBox.GetItems;
+                ItemCollection ic = this.MobListBox.GetItems;
                 List<string> itemList = new List<string>();
 
                 for (int i = 0; i <= ic.Count - 1; i++)
