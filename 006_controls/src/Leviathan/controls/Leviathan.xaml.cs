@@ -99,8 +99,8 @@ namespace listmaker.aoc.usercontrols
         {
             try
             {
-                StringBuilder sb_Do = new StringBuilder();
-                StringBuilder sb_Logic = new StringBuilder();
+                StringBuilder sb_Script = new StringBuilder();
+                StringBuilder sb_Error = new StringBuilder();
 
                 string errorTitle = "";
                 List<string> invalidItems = new List<string>();
@@ -116,29 +116,29 @@ namespace listmaker.aoc.usercontrols
                 {
                     errorTitle = "Error Generating Leviathan List";
 
-                    sb_Logic.AppendLine("There were not any players present in the following fields");
-                    foreach (string s in invalidItems) sb_Logic.AppendLine("     " + s);
-                    sb_Logic.AppendLine("Please add players before generating the list.");
+                    sb_Error.AppendLine("There were not any players present in the following fields");
+                    foreach (string s in invalidItems) sb_Error.AppendLine("     " + s);
+                    sb_Error.AppendLine("Please add players before generating the list.");
 
-                    System.Windows.Forms.MessageBox.Show(sb_Logic.ToString(), errorTitle, MessageBoxButtons.OK);
+                    System.Windows.Forms.MessageBox.Show(sb_Error.ToString(), errorTitle, MessageBoxButtons.OK);
                 }
                 else
                 {
 
-                    sb_Do.Append("<font color='$color1' face='HYBORIANLARGE'>Leviathan</font><br><br>");
-                    sb_Do.Append("<font face='LARGE_BOLD' color='$color2'>");
-                    sb_Do.Append("<font color='$color3' face='HYBORIANSMALL'>Kill Order and Tank Assigment</font><br>");
-                    sb_Do.Append("Agitator: " + ProperCase(AgitatorTextBox.Text) + "<br>");
-                    sb_Do.Append("Proctor: " + ProperCase(ProctorTextBox.Text) + "<br>");
-                    sb_Do.Append("Guard: " + ProperCase(GuardTextBox.Text) + "<br>");
-                    sb_Do.Append("Agent: " + ProperCase(AgentTextBox.Text) + "<br>");
-                    sb_Do.Append("<br><br><font color='$color3' face='HYBORIANSMALL'>Bowl Assignment</font><br>");
-                    sb_Do.Append("Left Bowl: " + ProperCase(LeftBowlTextBox.Text) + "<br>");
-                    sb_Do.Append("Right Bowl: " + ProperCase(RightBowlTextBox.Text) + "<br>");
-                    sb_Do.Append("</font>");
+                    sb_Script.Append("<font color='$color1' face='HYBORIANLARGE'>Leviathan</font><br><br>");
+                    sb_Script.Append("<font face='LARGE_BOLD' color='$color2'>");
+                    sb_Script.Append("<font color='$color3' face='HYBORIANSMALL'>Kill Order and Tank Assigment</font><br>");
+                    sb_Script.Append("Agitator: " + ProperCase(AgitatorTextBox.Text) + "<br>");
+                    sb_Script.Append("Proctor: " + ProperCase(ProctorTextBox.Text) + "<br>");
+                    sb_Script.Append("Guard: " + ProperCase(GuardTextBox.Text) + "<br>");
+                    sb_Script.Append("Agent: " + ProperCase(AgentTextBox.Text) + "<br>");
+                    sb_Script.Append("<br><br><font color='$color3' face='HYBORIANSMALL'>Bowl Assignment</font><br>");
+                    sb_Script.Append("Left Bowl: " + ProperCase(LeftBowlTextBox.Text) + "<br>");
+                    sb_Script.Append("Right Bowl: " + ProperCase(RightBowlTextBox.Text) + "<br>");
+                    sb_Script.Append("</font>");
 
 
-                    generatescript(sender, new GenerateScriptEvent("leviathan", "Leviathan Tanking Order and Bowl Assignments", sb_Do.ToString()));
+                    generatescript(sender, new GenerateScriptEvent("leviathan", "Leviathan Tanking Order and Bowl Assignments", sb_Script.ToString()));
                     SerializeItems();
                 }
             }

@@ -166,16 +166,16 @@ namespace listmaker.aoc.usercontrols
             {
                 StringBuilder output = new StringBuilder();
                 string error_text = "";
-                StringBuilder player_colors = new StringBuilder();
+                StringBuilder error_message = new StringBuilder();
 
                 ItemCollection BaneColl = BaneListBox.GetItems;
 
                 if (BaneColl.Count == 0)
                 {
                     error_text = "Error Generating Bane List";
-                    player_colors.AppendLine("There were not any Baners Present in the Bane List");
-                    player_colors.AppendLine("Please add Baners before generating the list.");
-                    System.Windows.Forms.MessageBox.Show(player_colors.ToString(), error_text, System.Windows.Forms.MessageBoxButtons.OK);
+                    error_message.AppendLine("There were not any Baners Present in the Bane List");
+                    error_message.AppendLine("Please add Baners before generating the list.");
+                    System.Windows.Forms.MessageBox.Show(error_message.ToString(), error_text, System.Windows.Forms.MessageBoxButtons.OK);
                     return;
                 }
                 else
