@@ -58,7 +58,7 @@ namespace listmaker.aoc.application
                     if (!aocff.IsValidAoCFolder(AOCFolder))
                     {
                         AOCFolder = aocff.UserFindFolderPath();
-                        WriteToConfig("AoCFolder", AOCFolder);
+                        WriteToConfig("AOCFolder", AOCFolder);
                     }
                 }
             }
@@ -113,9 +113,9 @@ namespace listmaker.aoc.application
                         Control instance = (Control)Activator.CreateInstance(item);
                         if (instance is listmaker.aoc.usercontrols.IAoCListMakerControl)
                         {
-                            listmaker.aoc.usercontrols.IAoCListMakerControl l = (listmaker.aoc.usercontrols.IAoCListMakerControl)instance;
-                            l.GenerateScript += new EventHandler<GenerateScriptEvent>(CreateScript);
-                            ListTypeCombo.Items.Add(new Item(l.DisplayedName.ToString(), ref instance));                                
+                            listmaker.aoc.usercontrols.IAoCListMakerControl listcontrol = (listmaker.aoc.usercontrols.IAoCListMakerControl)instance;
+                            listcontrol.GenerateScript += new EventHandler<GenerateScriptEvent>(CreateScript);
+                            ListTypeCombo.Items.Add(new Item(listcontrol.DisplayedName.ToString(), ref instance));                                
 
                         }
                     }
@@ -363,8 +363,8 @@ namespace listmaker.aoc.application
             if (!(selecteditem.Name == "Select an Option")) 
             {
 
-                listmaker.aoc.usercontrols.IAoCListMakerControl j = (listmaker.aoc.usercontrols.IAoCListMakerControl)selecteditem.UsrControl;
-                ExecuteWindowResize(j.WindowWidth, j.WindowHeight);
+                listmaker.aoc.usercontrols.IAoCListMakerControl listcontrol = (listmaker.aoc.usercontrols.IAoCListMakerControl)selecteditem.UsrControl;
+                ExecuteWindowResize(listcontrol.WindowWidth, listcontrol.WindowHeight);
                 WindowGrid.Children.Clear();
                 WindowGrid.Children.Add(ListTypeCombo);
                 WindowGrid.Children.Add(SendToCombo);                
