@@ -67,7 +67,7 @@ namespace listmaker.Controls
 
         public double ButtonColumnWidth
         {
-            get { return (double)GridContainer.ColumnDefinitions[1].Width.Value; }
+            get { return GridContainer.ColumnDefinitions[1].Width.Value; }
         }
 
         private void SetRemoveButtonSmall()
